@@ -33,5 +33,13 @@ namespace Blendgine.Core
         {
             Value = Screen.Scale * value;
         }
+
+        /// <summary>
+        /// Prints Value with the current culture, like the other floats of the dumps.
+        /// </summary>
+        public override string ToString()
+        {
+            return Value.ToString();
+        }
     }
 }

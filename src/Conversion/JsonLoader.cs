@@ -4,8 +4,6 @@ using System.Reflection;
 using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Blendgine.Core.Entities;
-using Blendgine.Core.Enums;
 
 namespace Blendgine.Core.Conversion
 {
