@@ -17,10 +17,10 @@ namespace Blendgine.XNA.Example
 
         public static void Main(string[] args)
         {
+            var json = new JsonLoader();
+            var binary = new BinaryLoader();
             if (args.Length == 2 && args[0] == "convert")
             {
-                var json = new JsonLoader();
-                var binary = new BinaryLoader();
                 var sheet = json.LoadSpriteSheet(SheetName);
                 var element = json.LoadElement(ElementName);
                 Write(Path.Combine(args[1], SheetName + ".bin"), writer => binary.WriteSpriteSheet(writer, sheet));
@@ -28,13 +28,10 @@ namespace Blendgine.XNA.Example
                 return;
             }
 
-            var jsonLoader = new JsonLoader();
-            Console.WriteLine(jsonLoader.LoadSpriteSheet(SheetName));
-            Console.WriteLine(jsonLoader.LoadElement(ElementName));
-
-            var binaryLoader = new BinaryLoader();
-            Console.WriteLine(binaryLoader.LoadSpriteSheet(SheetName));
-            Console.WriteLine(binaryLoader.LoadElement(ElementName));
+            Console.WriteLine(json.LoadSpriteSheet(SheetName));
+            Console.WriteLine(json.LoadElement(ElementName));
+            Console.WriteLine(binary.LoadSpriteSheet(SheetName));
+            Console.WriteLine(binary.LoadElement(ElementName));
 
             var language = new LanguageService();
             Console.WriteLine("Culture: " + language.Culture);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using Blendgine.Core;
 using Blendgine.Core.Conversion;
 using Blendgine.XNA.Example;
 using Xunit;

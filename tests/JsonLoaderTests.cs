@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using Blendgine.Core;
 using Blendgine.Core.Conversion;
 using Xunit;
 
@@ -28,7 +26,7 @@ namespace Blendgine.Core.Tests
                 'children': [ { 'childType': 'sprite', 'imageFileName': 'legs.png', 'flipH': true,
                                 'frames': [ { 'index': 6 } ] } ] } ] }";
 
-        internal static JsonLoader Loader(string name, string json)
+        private static JsonLoader Loader(string name, string json)
         {
             var dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);

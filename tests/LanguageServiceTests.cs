@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Reflection;
-using Blendgine.Core;
 using Blendgine.XNA.Example;
 using Xunit;
 

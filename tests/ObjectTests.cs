@@ -1,5 +1,4 @@
 using System;
-using Blendgine.Core;
 using Xunit;
 
 namespace Blendgine.Core.Tests
