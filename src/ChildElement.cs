@@ -16,6 +16,7 @@ namespace Blendgine.Core
         public void CopyTo(ChildElement childElement)
         {
             childElement.Name = Name;
+            childElement.Type = Type;
             childElement.File = File;
             childElement.InitialState = InitialState;
             childElement.Left = Left;
@@ -28,6 +29,10 @@ namespace Blendgine.Core
             childElement.ScaleY = ScaleY;
             childElement.OriginX = OriginX;
             childElement.OriginY = OriginY;
+            childElement.TranslateX = TranslateX;
+            childElement.TranslateY = TranslateY;
+            childElement.MaxFrame = MaxFrame;
+            childElement.Alpha = Alpha;
             childElement.Rotate = Rotate;
             childElement.FlipHorizontal = FlipHorizontal;
             childElement.FlipVertical = FlipVertical;

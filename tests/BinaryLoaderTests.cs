@@ -137,6 +137,10 @@ namespace Blendgine.Core.Tests
             loader.Data = Zip(writer => writer.Write("0.0.1"));
             var error = Assert.Throws<Exception>(() => loader.LoadSpriteSheet("old"));
             Assert.Contains("out of date", error.Message);
+            // A refused file is not cached, so asking again is refused again.
+            Assert.Throws<Exception>(() => loader.LoadSpriteSheet("old"));
+            Assert.Throws<Exception>(() => loader.LoadElement("old"));
+            Assert.Throws<Exception>(() => loader.LoadElement("old"));
         }
     }
 }

@@ -13,7 +13,8 @@ namespace Blendgine.Core.Tests
                 Name = "hat", File = "hat", InitialState = "spin", Left = 1f, Top = 2f, Right = 3f, Bottom = 4f,
                 Width = 5f, Height = 6f, ScaleX = 2, ScaleY = 3, OriginX = 0.5f, OriginY = 0.25f, Rotate = 1,
                 FlipHorizontal = true, FlipVertical = true, HorizontalAlignment = HorizontalAlignment.Right,
-                VerticalAlignment = VerticalAlignment.Bottom, IgnoreMargins = true, InitialFrame = 7
+                VerticalAlignment = VerticalAlignment.Bottom, IgnoreMargins = true, InitialFrame = 7,
+                Type = "prop", TranslateX = 8f, TranslateY = 9f, MaxFrame = 10, Alpha = 11
             };
             source.Frames[3] = new Frame { Index = 3 };
             var copy = new ChildElement();

@@ -142,9 +142,10 @@ namespace Blendgine.Core.Conversion {
                 using(GZipStream unzip = new GZipStream(stream, CompressionMode.Decompress))
                 using (BinaryReader reader = new BinaryReader(unzip))
                 {
-                    // The new element is stored in the cache before its fields are read.
-                    _elementCache[file] = element = new Element();
+                    // The new element is stored in the cache only after its fields are read.
+                    element = new Element();
                     LoadElement(reader, element);
+                    _elementCache[file] = element;
                 }
             }
             return element;
@@ -165,8 +166,9 @@ namespace Blendgine.Core.Conversion {
                 using (BinaryReader reader = new BinaryReader(unzip)) {
                     // The sheet's File comes from the requested name, not from the stream. Each
                     // tile's Sheet is then copied from it.
-                    _spriteSheetCache[file] = sheet = new SpriteSheet {File = file};
+                    sheet = new SpriteSheet {File = file};
                     LoadSpriteSheet(reader, sheet);
+                    _spriteSheetCache[file] = sheet;
                 }
             }
             return sheet;
@@ -235,7 +237,7 @@ namespace Blendgine.Core.Conversion {
 
         private static void WriteElementState(BinaryWriter writer, ElementState state)
         {
-            writer.Write(state.Name);
+            writer.Write(state.Name ?? string.Empty);
             // MaxFrame and the three loop fields must keep the types the reader expects: Int16 for
             // MaxFrame, nullable Int16 for LoopCount, LoopStart and LoopEnd.
             writer.Write(state.MaxFrame);
@@ -643,7 +645,7 @@ namespace Blendgine.Core.Conversion {
 
         /// <summary>
         /// Builds the resource name as Namespace, then Directory, then the file name in lowercase,
-        /// then ".bin", joined with dots. For example, Namespace "Game", Directory "Binary" and
+        /// joined with dots, then Extension. For example, Namespace "Game", Directory "Binary" and
         /// file "Menu" give "Game.Binary.menu.bin". Returns null when the assembly has no resource
         /// by that name.
         /// </summary>
@@ -658,7 +660,7 @@ namespace Blendgine.Core.Conversion {
             // ToLower uses the current culture, so the resulting name can depend on the culture
             // the game is running in.
             sb.Append(file.ToLower());
-            sb.Append(".bin");
+            sb.Append(Extension);
             return Assembly.GetManifestResourceStream(sb.ToString());
         }
     }
