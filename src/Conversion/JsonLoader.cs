@@ -82,16 +82,13 @@ namespace Blendgine.Core.Conversion
             }
 
             SpriteTile tile;
-            JObject jsonTile;
 
             var jsonTiles = json["frames"];
 
             // Every entry under "frames" must be an object; the cast throws otherwise, and a
             // missing "frames" key makes the loop fail on null.
-            foreach (JObject jToken in jsonTiles)
+            foreach (JObject jsonTile in jsonTiles)
             {
-                jsonTile = jToken;
-
                 tile = new SpriteTile();
 
                 foreach (var jsonTileProperty in jsonTile)
@@ -195,16 +192,13 @@ namespace Blendgine.Core.Conversion
             }
 
             ElementState state;
-            JObject jsonState;
 
             // A missing "states" key makes the loop below fail on null.
             var jsonStates = json["states"];
 
             // For each state we'll have a collection of Objects
-            foreach (JObject jToken in jsonStates)
+            foreach (JObject jsonState in jsonStates)
             {
-                jsonState = jToken;
-
                 state = new ElementState();
 
                 foreach (var jsonProperty in jsonState)
@@ -296,9 +290,8 @@ namespace Blendgine.Core.Conversion
 
         private void LoadBounds(JArray stateValue, Action<Bounds> callback)
         {
-            foreach (JObject t in stateValue)
+            foreach (JObject boundsObject in stateValue)
             {
-                JObject boundsObject = t;
                 var bounds = new Bounds();
 
                 foreach (var property in boundsObject)
@@ -370,9 +363,8 @@ namespace Blendgine.Core.Conversion
 
         private void LoadEvents(JArray stateValue, Action<Event> callback)
         {
-            foreach (JObject t in stateValue)
+            foreach (JObject eventObject in stateValue)
             {
-                JObject eventObject = t;
                 var eEvent = new Event();
 
                 foreach (var property in eventObject)
@@ -420,9 +412,7 @@ namespace Blendgine.Core.Conversion
 
             foreach (var p in jsonSprite)
             {
-                var key = p.Key;
-
-                switch (key)
+                switch (p.Key)
                 {
                     case "alpha":
                         sprite.Alpha = p.Value.Value<byte>();
@@ -548,9 +538,7 @@ namespace Blendgine.Core.Conversion
 
             foreach (var p in jsonChildElement)
             {
-                var key = p.Key;
-
-                switch (key)
+                switch (p.Key)
                 {
                     // Child elements take the same defaults as sprites but name a separate element
                     // file and its starting state.
@@ -667,12 +655,9 @@ namespace Blendgine.Core.Conversion
             if (jsonFrames != null)
             {
                 Frame frame;
-                JObject jsonFrame;
 
-                foreach (JObject t in jsonFrames)
+                foreach (JObject jsonFrame in jsonFrames)
                 {
-                    jsonFrame = t;
-
                     frame = new Frame();
 
                     foreach (var jsonProperty in jsonFrame)
