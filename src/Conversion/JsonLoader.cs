@@ -340,21 +340,21 @@ namespace Blendgine.Core.Conversion
         {
             string childType;
 
-            foreach (JObject t in stateValue)
+            foreach (JObject jsonChild in stateValue)
             {
                 // Every child must have "childType"; any value other than "childElement" is loaded
                 // as a sprite.
-                childType = t["childType"].Value<string>();
+                childType = jsonChild["childType"].Value<string>();
 
                 if (childType == "childElement")
                 {
-                    var childElement = LoadChildElement(t);
+                    var childElement = LoadChildElement(jsonChild);
 
                     callback(childElement);
                 }
                 else
                 {
-                    var sprite = LoadSprite(t);
+                    var sprite = LoadSprite(jsonChild);
 
                     callback(sprite);
                 }
