@@ -310,19 +310,19 @@ namespace Blendgine.Core.Conversion
                             // Bounds values are read as integers, so fractional JSON values are
                             // rejected or truncated by the conversion, unlike sprite positions
                             // read as floats.
-                            bounds.X = (ScreenUnit)(float)property.Value.Value<int>();
+                            bounds.X = (ScreenUnit)property.Value.Value<int>();
                             break;
 
                         case "y":
-                            bounds.Y = (ScreenUnit)(float)property.Value.Value<int>();
+                            bounds.Y = (ScreenUnit)property.Value.Value<int>();
                             break;
 
                         case "width":
-                            bounds.Width = (ScreenUnit)(float)property.Value.Value<int>();
+                            bounds.Width = (ScreenUnit)property.Value.Value<int>();
                             break;
 
                         case "height":
-                            bounds.Height = (ScreenUnit)(float)property.Value.Value<int>();
+                            bounds.Height = (ScreenUnit)property.Value.Value<int>();
                             break;
 
                         // Anything else
