@@ -32,17 +32,6 @@ namespace Blendgine.Core.Tests
         }
 
         [Fact]
-        public void JsonLoaderReadsEmbeddedResources()
-        {
-            var loader = new JsonLoader { Assembly = typeof(Program).Assembly };
-
-            Assert.Equal(3, loader.LoadSpriteSheet(Program.SheetName).Tiles.Count);
-            Assert.Equal(2, loader.LoadElement(Program.ElementName).States.Count);
-            var error = Assert.Throws<Exception>(() => loader.LoadElement("villain"));
-            Assert.Equal("Could not load JSON: villain", error.Message);
-        }
-
-        [Fact]
         public void EmbeddedBinariesMatchTheJson()
         {
             var json = new JsonLoader { Assembly = typeof(Program).Assembly };

@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using Blendgine.Core.Conversion;
+using Blendgine.XNA.Example;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -98,6 +100,17 @@ namespace Blendgine.Core.Tests
             var legs = Assert.IsType<Sprite>(element.States[1].Children[0]);
             Assert.Equal("legs", legs.Texture);
             Assert.True(legs.FlipHorizontal);
+        }
+
+        [Fact]
+        public void JsonLoaderReadsEmbeddedResources()
+        {
+            var loader = new JsonLoader { Assembly = typeof(Program).Assembly };
+
+            Assert.Equal(3, loader.LoadSpriteSheet(Program.SheetName).Tiles.Count);
+            Assert.Equal(2, loader.LoadElement(Program.ElementName).States.Count);
+            var error = Assert.Throws<Exception>(() => loader.LoadElement("villain"));
+            Assert.Equal("Could not load JSON: villain", error.Message);
         }
 
         [Fact]
